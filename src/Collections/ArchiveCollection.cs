@@ -70,7 +70,7 @@ namespace TwoSided.Collections
         /// not claimed that way. Each RemoveFilesAlreadyUsed between steps keeps a file from
         /// landing in two archives.
         /// </summary>
-        public void FindNewArchivesInFilesCollection(ref FileCollection myFileCollection)
+        public void FindNewArchivesInFilesCollection(ref ArchiveFileCollection myFileCollection)
         {
             //first we have to throw out files with the extension .1
             RemoveFilesWithExtension_X(myFileCollection, ".1");
@@ -120,7 +120,7 @@ namespace TwoSided.Collections
         /// name matches case-insensitively. The inner loop reads ArchiveFiles.Count each pass, so
         /// files added here are also visited; they have FileInfo set and are skipped.
         /// </summary>
-        private void GetFilesAssociatedTroughPar2FileInfo(FileCollection myFileCollection)
+        private void GetFilesAssociatedTroughPar2FileInfo(ArchiveFileCollection myFileCollection)
         {
             foreach (Archive anArchive in this)
             {
@@ -180,7 +180,7 @@ namespace TwoSided.Collections
         /// Runs after PAR2 grouping; non-PAR2 files join the archive with the same base name and
         /// folder, or start a new one.
         /// </summary>
-        private void GetArchives_AllButPAR2(FileCollection myFileCollection)
+        private void GetArchives_AllButPAR2(ArchiveFileCollection myFileCollection)
         {
 
             ArchiveFileRecognizer myRecognizer = new ArchiveFileRecognizer();
@@ -227,7 +227,7 @@ namespace TwoSided.Collections
         /// Only PAR2 files are grouped here; the type is set on each file as a side effect, and
         /// later passes rely on it.
         /// </summary>
-        private void GetArchives_PAR2Only(FileCollection myFileCollection)
+        private void GetArchives_PAR2Only(ArchiveFileCollection myFileCollection)
         {
 
             ArchiveFileRecognizer myRecognizer = new ArchiveFileRecognizer();
@@ -749,7 +749,7 @@ namespace TwoSided.Collections
                 _Name = value;
             }
         }
-        private void RemoveFilesAlreadyUsed(FileCollection myFileCollection)
+        private void RemoveFilesAlreadyUsed(ArchiveFileCollection myFileCollection)
         {
 
 
@@ -767,7 +767,7 @@ namespace TwoSided.Collections
                 }
             }
         }
-        private void RemoveFilesWithExtension_X(FileCollection myFileCollection, string Extension)
+        private void RemoveFilesWithExtension_X(ArchiveFileCollection myFileCollection, string Extension)
         {
 
             for (int index = myFileCollection.Count - 1; index >= 0; index--)
