@@ -95,16 +95,25 @@ namespace TwoSided.Tests
             Write("backup.003", "", 20);
             WritePar2("backup.par2", 0, "backup.001", "backup.002", "backup.003");
             Write("notes.1", "", 5);
+            string ShowPartOne = Write("Show.Part01.rar", "Rar!\x1a\x07\0", 30);
+            Write("Show.Part02.rar", "Rar!\x1a\x07\0", 30);
+            string Other = Path.Combine(_Folder, "other");
+            Directory.CreateDirectory(Other);
+            File.Copy(Path.Combine(_Folder, "sample.avi"), Path.Combine(Other, "sample.avi"));
 
+            // Reverse order puts each folder's own files and a later volume first.
+            string[] FileNames = Directory.GetFiles(_Folder, "*", SearchOption.AllDirectories);
+            Array.Sort(FileNames);
+            Array.Reverse(FileNames);
             ArchiveFileCollection Pool = new ArchiveFileCollection();
-            foreach (string FileName in Directory.GetFiles(_Folder))
+            foreach (string FileName in FileNames)
             {
                 Pool.Add(new ArchiveFile(new FileInfo(FileName)));
             }
             ArchiveCollection Archives = new ArchiveCollection();
             Archives.FindNewArchivesInFilesCollection(ref Pool);
 
-            Assert.Equal(4, Archives.Count);
+            Assert.Equal(6, Archives.Count);
             Assert.Null(Find(Archives, "notes"));
 
             Archive Movie = Find(Archives, "movie");
@@ -131,6 +140,9 @@ namespace TwoSided.Tests
             Assert.Equal(ArchiveFileTypeEnum.PAR2_SPLIT, Backup.ArchiveType);
             Assert.Equal(4, Backup.Count);
             Assert.Equal(1, Backup.NumberOfPar2Files);
+
+            Assert.Equal(ShowPartOne, Find(Archives, "show").ArchiveFileName);
+            Assert.Equal(Other, Find(Archives, "sample").FolderName);
         }
 
         [Fact]

@@ -46,6 +46,19 @@ namespace TwoSided.Tests
 
             Assert.Equal("", RSA.Encrypt(Text, Path.Combine(_Folder, "missing.pke"), ref ErrorMessage));
             Assert.Contains("missing.pke", ErrorMessage);
+
+            // A damaged ciphertext is reported, not decrypted forever.
+            string Damaged = null;
+            System.Threading.Thread Decrypting = new System.Threading.Thread(delegate() { Damaged = RSA.Decrypt(Cipher.Substring(0, 100), Private, ref ErrorMessage); });
+            Decrypting.IsBackground = true;
+            Decrypting.Start();
+            Assert.True(Decrypting.Join(10000));
+            Assert.Equal("", Damaged);
+
+            // 1536-bit blocks end in no Base64 padding.
+            RSA.KeyPair Wide = RSA.GenerateKeyPair(1536);
+            string WideCipher = RSA.Encrypt(Text, WriteKey("wide.pke", Wide.PublicOnly), ref ErrorMessage);
+            Assert.Equal(Text, RSA.Decrypt(WideCipher, WriteKey("wide.kez", Wide.PublicAndPrivate), ref ErrorMessage));
         }
 
         /// <summary>

@@ -116,8 +116,8 @@ namespace TwoSided.Collections
 
 
         /// <summary>
-        /// For each PAR2-only entry (PAR2_FileInfo set, FileInfo null), adds every pool file whose
-        /// name matches case-insensitively. The inner loop reads ArchiveFiles.Count each pass, so
+        /// For each PAR2-only entry (PAR2_FileInfo set, FileInfo null), adds every pool file of the
+        /// PAR2 set's folder whose name matches case-insensitively. The inner loop reads ArchiveFiles.Count each pass, so
         /// files added here are also visited; they have FileInfo set and are skipped.
         /// </summary>
         private void GetFilesAssociatedTroughPar2FileInfo(ArchiveFileCollection myFileCollection)
@@ -140,7 +140,8 @@ namespace TwoSided.Collections
                             {
                                 // Assumes every pool file has FileInfo; a pool entry without one
                                 // would throw here.
-                                if (myArchiveFile.PAR2_FileInfo.FileName.ToLower() == aFile.FileInfo.Name.ToLower())
+                                if (myArchiveFile.PAR2_FileInfo.FileName.ToLower() == aFile.FileInfo.Name.ToLower() &&
+                                    myArchiveFile.PAR2_FileInfo.FolderName == aFile.FileInfo.DirectoryName)
                                 {
                                     anArchive.ArchiveFiles.Add(aFile);
                                 }
@@ -574,12 +575,11 @@ namespace TwoSided.Collections
             string tmpString = "";
 
             //check for .partxx.
-            if (anArchiveFile.FileInfo.Name.IndexOf(".part") > -1 && anArchiveFile.FileInfo.Name.Length >= 12)
+            if (anArchiveFile.FileInfo.Name.ToLower().IndexOf(".part") > -1 && anArchiveFile.FileInfo.Name.Length >= 12)
             {
-                // Takes 9 characters ending 3 before the end: for "x.part01.rar" (length 12) that
-                // gives ".part01.r". The IndexOf check is case-sensitive but the length comes from
-                // a lower-cased copy of the same length.
-                tmpString = anArchiveFile.FileInfo.Name.Substring(anArchiveFile.FileInfo.Name.ToLower().Length - 12, 9);
+                // Takes 9 characters ending 3 before the end, lower-cased so ".Part01." matches
+                // too: for "x.part01.rar" (length 12) that gives "x.part01.".
+                tmpString = anArchiveFile.FileInfo.Name.ToLower().Substring(anArchiveFile.FileInfo.Name.Length - 12, 9);
             }
             // The else-if chain means a file can only move to a better rank: a .r00 never replaces
             // a .rar already chosen.

@@ -54,9 +54,10 @@ namespace TwoSided.Tools
             {
                 try
                 {
-                    StreamWriter Myfs = new StreamWriter(saveFileDialog.FileName, false);
-                    Myfs.Write(MyKeyPair.PublicAndPrivate);
-                    Myfs.Close();
+                    using (StreamWriter Myfs = new StreamWriter(saveFileDialog.FileName, false))
+                    {
+                        Myfs.Write(MyKeyPair.PublicAndPrivate);
+                    }
                 }
                 catch
                 {
@@ -79,9 +80,10 @@ namespace TwoSided.Tools
             {
                 try
                 {
-                    StreamWriter Myfs = new StreamWriter(saveFileDialog.FileName, false);
-                    Myfs.Write(MyKeyPair.PublicOnly);
-                    Myfs.Close();
+                    using (StreamWriter Myfs = new StreamWriter(saveFileDialog.FileName, false))
+                    {
+                        Myfs.Write(MyKeyPair.PublicOnly);
+                    }
                 }
 
                 catch
@@ -152,8 +154,8 @@ namespace TwoSided.Tools
                 for (int i = 0; i < Arrays.Length; i++)
                 {
 
-                    // Base64 blocks are joined with no separator; Decrypt splits them again on
-                    // their trailing padding.
+                    // Base64 blocks are joined with no separator; Decrypt splits them again by
+                    // the key's block length.
                     EncryptMe += System.Convert.ToBase64String(Encrypter.Encrypt(Arrays[i], false));
                 }
             }
@@ -187,28 +189,13 @@ namespace TwoSided.Tools
                 Queue Q = new Queue();
 
 
-                // Splitting relies on the Base64 padding: a 1024-bit block (128 bytes) ends in one
-                // "=", and other sizes are assumed to end in "==". If no marker is found, IndexOf
-                // returns -1 and the 1024-bit branch takes an empty substring, so the loop never
-                // ends.
+                // Every encrypted block is as long as the key, so its Base64 text has a fixed
+                // length, whatever padding it ends in; a shorter rest throws and is reported.
                 while (DecryptMe.Length != 0)
                 {
-                    //...depending on how many bits our keys uses, the Encrypted data
-                    //will have differing trailing padding characters, so
-                    //check for = and == here.
-
-                    if (Decrypter.KeySize == 1024)
-                    {
-                        Temp = DecryptMe.Substring(0, DecryptMe.IndexOf("=") + 1);
-                        Q.Enqueue(Temp);
-                        DecryptMe = DecryptMe.Remove(0, Temp.Length);
-                    }
-                    else
-                    {
-                        Temp = DecryptMe.Substring(0, DecryptMe.IndexOf("==") + 2);
-                        Q.Enqueue(Temp);
-                        DecryptMe = DecryptMe.Remove(0, Temp.Length);
-                    }
+                    Temp = DecryptMe.Substring(0, (Decrypter.KeySize / 8 + 2) / 3 * 4);
+                    Q.Enqueue(Temp);
+                    DecryptMe = DecryptMe.Remove(0, Temp.Length);
                 }
 
                 Q.TrimToSize();
