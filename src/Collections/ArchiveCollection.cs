@@ -117,8 +117,9 @@ namespace TwoSided.Collections
 
         /// <summary>
         /// For each PAR2-only entry (PAR2_FileInfo set, FileInfo null), adds every pool file of the
-        /// PAR2 set's folder whose name matches case-insensitively. The inner loop reads ArchiveFiles.Count each pass, so
-        /// files added here are also visited; they have FileInfo set and are skipped.
+        /// PAR2 set's folder whose name matches case-insensitively. The inner loop reads
+        /// ArchiveFiles.Count each pass, so files added here are also visited; they have FileInfo
+        /// set and are skipped.
         /// </summary>
         private void GetFilesAssociatedTroughPar2FileInfo(ArchiveFileCollection myFileCollection)
         {
