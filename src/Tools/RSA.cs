@@ -29,7 +29,7 @@ namespace TwoSided.Tools
         public static bool GenerateKeyPairAndSave(int currentBitStrength, SaveFileDialog saveFileDialog)
         {
             KeyPair MyKeyPair;
-            MyKeyPair = (RSA.KeyPair)GenerateKeyPair(currentBitStrength);
+            MyKeyPair = GenerateKeyPair(currentBitStrength);
 
             if (MyKeyPair.PublicAndPrivate ==  "" ||
                 MyKeyPair.PublicOnly ==  "")
@@ -128,7 +128,7 @@ namespace TwoSided.Tools
 
 
                 //Build our new string...Encryption is done in 28-character chunks!
-                int Times = EncryptMe.Length / ((28)) + 1;
+                int Times = EncryptMe.Length / 28 + 1;
                 char[] Bytes = EncryptMe.ToCharArray();
                 byte[][] Arrays = new byte[Times][];
                 int j = 0;
@@ -138,7 +138,7 @@ namespace TwoSided.Tools
                     if (i == Times)
                     {
                         //We are getting characters from j up to the end of the total string
-                        Arrays[i - 1] = System.Text.Encoding.ASCII.GetBytes(Bytes, j, (Bytes.Length) - (j));
+                        Arrays[i - 1] = System.Text.Encoding.ASCII.GetBytes(Bytes, j, Bytes.Length - j);
                     }
                     else
                     {
@@ -225,8 +225,7 @@ namespace TwoSided.Tools
         public static string Sign(string SignMe, string aKeyFilename, ref string ErrorMessage)
         {
             ASCIIEncoding Enc = new ASCIIEncoding();
-            string s = SignMe;
-            byte[] SignMeBytes = Enc.GetBytes(s);
+            byte[] SignMeBytes = Enc.GetBytes(SignMe);
             byte[] SignedData;
             StreamReader Myfs = new StreamReader (aKeyFilename, true);
             string Key = Myfs.ReadToEnd();
