@@ -136,7 +136,7 @@ namespace TwoSided.Collections
                         {
                             //kijk of je dan de filename hebt gevonden in verwijzingen
                             ////in par2 verwijzingen, dan moet je het daar
-                            //v.d managedarchivefilecollection erbij toevoegen-ook assignen
+                            //v.d archivefilecollection erbij toevoegen-ook assignen
                             foreach (ArchiveFile aFile in myFileCollection)
                             {
                                 // Assumes every pool file has FileInfo; a pool entry without one

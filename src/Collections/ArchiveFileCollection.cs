@@ -5,7 +5,7 @@ using TwoSided.DataObjects;
 namespace TwoSided.Collections
 {
     /// <summary>
-    /// Summary description for ManagedArchiveFileCollection.
+    /// Summary description for ArchiveFileCollection.
     /// </summary>
     public class ArchiveFileCollection : CollectionBase
     {
