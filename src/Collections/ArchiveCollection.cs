@@ -566,8 +566,7 @@ namespace TwoSided.Collections
 		/// True only for one or more digits with nothing else; an empty string gives false.
 		/// </summary>
 		public static bool IsInteger(string theValue) {
-			Match m = _isNumber.Match(theValue);
-			return m.Success;
+			return _isNumber.Match(theValue).Success;
 		}
 
 
@@ -702,11 +701,11 @@ namespace TwoSided.Collections
             if (myFileInfo.Extension.ToLower() == ".001")
             {
                 tmpArchiveName = tmpArchiveName.ToLower().Replace(".001", "");
-                int temp;
-                temp = tmpArchiveName.LastIndexOf(".");
-                if (temp > 0 && tmpArchiveName.Substring(temp).IndexOf("part") != -1)
+                int dotposition;
+                dotposition = tmpArchiveName.LastIndexOf(".");
+                if (dotposition > 0 && tmpArchiveName.Substring(dotposition).IndexOf("part") != -1)
                 {
-                    tmpArchiveName = tmpArchiveName.Substring(0, temp);
+                    tmpArchiveName = tmpArchiveName.Substring(0, dotposition);
                 }
 
                 return tmpArchiveName;
