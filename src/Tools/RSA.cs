@@ -253,12 +253,12 @@ namespace TwoSided.Tools
                 Myfs.Close();
 
                 //Create public-key-only Crypto class
-                RSACryptoServiceProvider Encrypter = new RSACryptoServiceProvider();
+                RSACryptoServiceProvider Verifier = new RSACryptoServiceProvider();
                 //Load our single key into the Crypto class
-                Encrypter.FromXmlString(Key);
+                Verifier.FromXmlString(Key);
                 // A public-only key is enough to verify; a wrong signature returns false, and a
                 // malformed key or Base64 is reported through ErrorMessage.
-                return (Encrypter.VerifyData(VerifyMeBytes, new SHA1CryptoServiceProvider(), SignedData));
+                return (Verifier.VerifyData(VerifyMeBytes, new SHA1CryptoServiceProvider(), SignedData));
             }
             catch (Exception ex)
             {
